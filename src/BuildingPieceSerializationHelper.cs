@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BuildingPieceSerializationHelper : MonoBehaviour
+{
+		public int PrefabId;
+
+}

@@ -1,0 +1,109 @@
+using UnityEngine;
+using UltimateSurvival;
+using UltimateSurvival.AI;
+using UltimateSurvival.GUISystem;
+using System.Collections.Generic;
+using System.Linq;
+
+public class LootStateHelper
+{
+
+		public static LootsState GetSerializableState ()
+		{
+
+				LootsState state;
+				state = new LootsState ();
+				state.Loots = new List<LootState> ();
+				LootObject[] loots = Object.FindObjectsOfType<LootObject> ();
+		
+				foreach (var lootObj in loots) {
+						if (!lootObj.enabled) {
+								continue;
+						}
+						int parentId = 0;
+						AIBrain parentZ = null;
+						DinoController parentD = null;
+				
+						parentZ = lootObj.GetComponentInParent<AIBrain> ();
+						if (!parentZ) {
+								parentD = lootObj.GetComponentInParent<DinoController> ();
+						}
+				
+						if (parentZ) {
+								parentId = parentZ.SerializationId;			
+						} else if (parentD) {
+								parentId = parentD.SerializationId;
+						} else {
+								StaticLootId parentS = lootObj.GetComponent<StaticLootId> ();
+								if (parentS == null) {
+										continue;
+								}
+								parentId = parentS.SerializationId;
+						}
+						var lootState = new LootState ();
+						lootState.ParentId = parentId;
+						lootState.Items = new List<LootItem> ();
+						if (lootObj.ItemHolders != null) {
+				
+								foreach (var holder in lootObj.ItemHolders) {
+										if (holder.CurrentItem == null) {
+												continue;
+										}
+								
+										var item = new LootItem {
+												Amount = holder.CurrentItem.CurrentInStack,
+												Name = holder.CurrentItem.Name
+										};
+										lootState.Items.Add (item);
+								}
+						}
+						state.Loots.Add (lootState);
+				}
+				return state;
+		}
+
+		public static void ApplyState (LootsState state)
+		{
+		
+				AIBrain[] zombies = null;
+				DinoController[] dinos = null;
+				zombies = Object.FindObjectsOfType<AIBrain> ();
+				dinos = Object.FindObjectsOfType<DinoController> ();
+				StaticLootId[] staticLoots = Object.FindObjectsOfType<StaticLootId> ();
+
+				foreach (var loot in state.Loots) {
+						Component lootParent = null;
+						Component lootParentNoType = null;
+						lootParentNoType = zombies.FirstOrDefault (i => i.SerializationId == loot.ParentId);
+						if (!lootParentNoType) {
+								lootParentNoType = dinos.FirstOrDefault (i => i.SerializationId == loot.ParentId);
+						}
+						lootParent = lootParentNoType;
+						if (!lootParent) {
+								var lootStatic = staticLoots.FirstOrDefault (i => i.SerializationId == loot.ParentId);
+								lootParent = lootStatic;
+						}
+				
+						if (lootParent == null) {			
+								continue;
+						}
+						LootObject lootObj = lootParent.GetComponentInChildren<LootObject> (true);
+						lootObj.enabled = true;
+						foreach (var holder in lootObj.ItemHolders) {
+								holder.SetItem (null);
+						}
+						int idx = 0;
+						foreach (var holder in lootObj.ItemHolders) {
+								if (idx >= loot.Items.Count) {
+										break;
+								}
+								var item = loot.Items [idx];
+								ItemData id;
+								InventoryController.Instance.FindItem (item.Name, out id);
+								var sItem = new SavableItem (id, item.Amount);
+								holder.SetItem (sItem);
+								idx++;
+						}
+				}
+		}
+}

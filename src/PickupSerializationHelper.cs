@@ -1,0 +1,11 @@
+using UnityEngine;
+using UltimateSurvival;
+
+public class PickupSerializationHelper : MonoBehaviour
+{
+		public int PrefabId;
+
+		void Awake ()
+		{
+		}
+}
