@@ -28,7 +28,7 @@ public class AIGroupManager : MonoBehaviour {
 				}
 			}
 
-
+			yield return null;
 		}
 
 	}

@@ -69,8 +69,8 @@ public class DinoSetup : MonoBehaviour
 	{
 		AddCapsuleCollidersRecursive (CCRoot);
 
-		AddSurfaceIdentities ();
 		AddHitboxes ();
+		AddSurfaceIdentities ();
 	}
 
 	[ContextMenu("Remove Unused Colliders")]
