@@ -9,10 +9,12 @@ public class AITests : SceneTest
 	private GameScene m_Scene;
 
 	// The scene with one dino, placed at a distance from the player.
-	private DinoController OneDino (float distance)
+	private DinoController OneDino (float distance, bool canEat = true, float speed = 3.5f)
 	{
 		m_Scene = GameScene.Load ();
 		m_Scene.Dinos.MaxAgents = 1;
+		m_Scene.Dinos.AgentPrefab.GetComponent<DinoController> ().CanEat = canEat;
+		m_Scene.Dinos.AgentPrefab.GetComponent<NavMeshAgent> ().speed = speed;
 		EngineLoop.Run (0.3f);
 		var dino = m_Scene.Dinos.GetComponentInChildren<DinoController> ();
 		dino.transform.position = new Vector3 (0f, 0f, distance);
@@ -60,7 +62,7 @@ public class AITests : SceneTest
 	[Fact]
 	public void ADinoChasesAPlayerThatItSeesAsTheCheckIsWritten ()
 	{
-		var dino = OneDino (6f);
+		var dino = OneDino (6f, false);
 		dino.transform.rotation = Quaternion.identity;
 		EngineLoop.Run (0.2f);
 		Assert.True (Chasing (dino));
@@ -98,8 +100,7 @@ public class AITests : SceneTest
 	[Fact]
 	public void NoAttackWhileThePlayerIsOutOfRange ()
 	{
-		var dino = OneDino (2f);
-		dino.GetComponent<NavMeshAgent> ().speed = 0f;
+		var dino = OneDino (2f, speed: 0f);
 		dino.TakeDamage (-10f);
 		EngineLoop.Run (1.5f);
 		Assert.Equal (90f, m_Scene.Player.Health.Get ());
