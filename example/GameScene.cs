@@ -63,7 +63,7 @@ public class GameScene
 		int added;
 		holder.TryAddItem (Item (name), amount, out added);
 		if (durability >= 0f) {
-			holder.CurrentItem.GetPropertyValue ("Durability").SetValue (ItemProperty.Type.Float, new ItemProperty.FloatRange { Current = durability, Default = 100f });
+			holder.CurrentItem.GetPropertyValue ("Durability").SetValue (ItemProperty.Type.Float, new ItemProperty.FloatRange { Current = durability });
 		}
 	}
 
@@ -71,7 +71,7 @@ public class GameScene
 	{
 		var data = new ItemData { Name = name, DisplayName = name == "Wood" ? "" : name.ToUpper (), IsBuildable = buildable };
 		if (durability) {
-			data.PropertyValues.Add (new ItemProperty.Value { Name = "Durability", Float = new ItemProperty.FloatRange { Current = 100f, Default = 100f } });
+			data.PropertyValues.Add (new ItemProperty.Value { Name = "Durability", Float = new ItemProperty.FloatRange { Current = 100f } });
 		}
 		return data;
 	}

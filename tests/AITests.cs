@@ -60,6 +60,24 @@ public class AITests : SceneTest
 	}
 
 	[Fact]
+	public void ARoamingDinoWalksToNewPointsOrEats ()
+	{
+		var dino = OneDino (40f, false);
+		var agent = dino.GetComponent<NavMeshAgent> ();
+		agent.SetDestination (dino.transform.position);
+		var start = dino.transform.position;
+		EngineLoop.Run (1f);
+		Assert.True (dino.GetComponent<Animator> ().GetBool ("Walk") && dino.transform.position != start);
+		Assert.False (dino.GetComponent<Animator> ().GetBool ("Eat"));
+
+		dino.CanEat = true;
+		dino.EatingProbability = 1f;
+		agent.SetDestination (dino.transform.position);
+		EngineLoop.Step (0.1f);
+		Assert.True (dino.GetComponent<Animator> ().GetBool ("Eat"));
+	}
+
+	[Fact]
 	public void ADinoChasesAPlayerThatItSeesAsTheCheckIsWritten ()
 	{
 		var dino = OneDino (6f, false);

@@ -49,11 +49,11 @@ public class HudTests : SceneTest
 	public void TheInteractButtonShowsWhileLookingAtAnInteractableObject ()
 	{
 		Assert.False (m_Scene.InteractButton.activeSelf);
-		m_Scene.Player.RaycastData.Set (new RaycastData (m_Scene.Crate.gameObject, true));
+		m_Scene.Player.RaycastData.Set (new RaycastData (true));
 		Assert.True (m_Scene.InteractButton.activeSelf);
-		m_Scene.Player.RaycastData.Set (new RaycastData (m_Scene.Crate.gameObject, false));
+		m_Scene.Player.RaycastData.Set (new RaycastData (false));
 		Assert.False (m_Scene.InteractButton.activeSelf);
-		m_Scene.Player.RaycastData.Set (new RaycastData (m_Scene.Crate.gameObject, true));
+		m_Scene.Player.RaycastData.Set (new RaycastData (true));
 		m_Scene.Player.RaycastData.Set (null);
 		Assert.False (m_Scene.InteractButton.activeSelf);
 	}

@@ -89,7 +89,8 @@ public class SavingTests : SceneTest
 		var restoredDead = restored.Single (d => d.SerializationId == dead.SerializationId);
 		EngineLoop.Step (0.1f);
 		Assert.Equal ((0f, dead.position), (restoredDead.Health, restoredDead.transform.position));
-		Assert.Equal ("Die", restoredDead.GetComponent<Animator> ().PlayedState);
+		var animator = restoredDead.GetComponent<Animator> ();
+		Assert.Equal (("Die", 1f), (animator.PlayedState, animator.PlayedTime));
 		var deadLoot = restoredDead.GetComponentInChildren<LootObject> ();
 		Assert.True (deadLoot.enabled);
 		Assert.Equal (("Wood", 7), (deadLoot.ItemHolders [0].CurrentItem.Name, deadLoot.ItemHolders [0].CurrentItem.CurrentInStack));

@@ -41,11 +41,8 @@ namespace UltimateSurvival.Building
 
 	public class BuildingHolder : MonoBehaviour
 	{
-		public List<BuildingPiece> Pieces = new List<BuildingPiece> ();
-
 		public void AddPiece (BuildingPiece piece)
 		{
-			Pieces.Add (piece);
 			piece.Building = this;
 			piece.transform.SetParent (transform);
 		}

@@ -96,14 +96,9 @@ namespace UltimateSurvival
 	// What the player looks at.
 	public class RaycastData
 	{
-		public GameObject GameObject { get; private set; }
 		public bool ObjectIsInteractable { get; private set; }
 
-		public RaycastData (GameObject gameObject, bool interactable)
-		{
-			GameObject = gameObject;
-			ObjectIsInteractable = interactable;
-		}
+		public RaycastData (bool objectIsInteractable) { ObjectIsInteractable = objectIsInteractable; }
 
 		public static implicit operator bool (RaycastData data) { return data != null; }
 	}

@@ -15,7 +15,6 @@ namespace UltimateSurvival
 		public struct FloatRange
 		{
 			public float Current;
-			public float Default;
 		}
 
 		[Serializable]

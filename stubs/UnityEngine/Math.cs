@@ -134,9 +134,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static System.Random s_Random = new System.Random ();
-
-		public static void InitState (int seed) { s_Random = new System.Random (seed); }
+		private static readonly System.Random s_Random = new System.Random ();
 
 		public static int Range (int min, int max) { return min < max ? s_Random.Next (min, max) : min; }
 		public static float Range (float min, float max) { return min + value * (max - min); }

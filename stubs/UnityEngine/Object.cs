@@ -70,7 +70,6 @@ namespace UnityEngine
 			EngineLoop.s_Objects.Add (this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return m_ActiveSelf && (transform.m_Parent == null || transform.m_Parent.gameObject.activeInHierarchy); } }
 
