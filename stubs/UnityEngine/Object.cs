@@ -1,10 +1,8 @@
 // Stand-in for the Unity engine's object model (Object, GameObject, Component, Behaviour, MonoBehaviour, Transform).
 // Not the engine: just enough scene, lifecycle and Instantiate behaviour for the game's scripts to run.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
