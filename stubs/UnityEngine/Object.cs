@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
+#pragma warning disable 660, 661 // == compares as Unity does; Equals stays reference equality
+
 namespace UnityEngine
 {
 	public class Object
