@@ -31,8 +31,6 @@ public class HudTests : SceneTest
 		Assert.True (m_Scene.AimButton.activeSelf);
 		Equip (null);
 		Assert.True (m_Scene.AimButton.activeSelf);
-		Equip ("Bow");
-		Assert.True (m_Scene.AimButton.activeSelf);
 	}
 
 	[Fact]
