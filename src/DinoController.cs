@@ -72,7 +72,7 @@ public class DinoController : MonoBehaviour {
 			if (Time.time > m_EnterTime + 3f || m_First) {
 				if (!dino.PlayerDead &&
 				    dino.SqrDistanceToPlayer < dino.SightDistance * dino.SightDistance
-				    && Vector3.Dot (dino.transform.forward, dino.m_Player.transform.position - dino.transform.position) < 0f) {
+				    && Vector3.Dot (dino.transform.forward, dino.m_Player.transform.position - dino.transform.position) > 0f) {
 					dino.ChangeState (dino.ChasingState);
 					return;
 				}

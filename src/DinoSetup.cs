@@ -118,7 +118,7 @@ public class DinoSetup : MonoBehaviour
 
 		int childrenCount = transform.childCount;
 
-		for (int i = 0; i < childrenCount; ++i) {
+		for (int i = childrenCount - 1; i >= 0; --i) {
 			Transform child = transform.GetChild (i);
 
 			var capsuleCollider = child.GetComponent<CapsuleCollider> ();

@@ -10,7 +10,7 @@ public class GetMemory : MonoBehaviour {
 
 		if (memory < 1200 && memory > 850) {
 			QualitySettings.masterTextureLimit = 1;} 
-		else if (memory < 720) {
+		else if (memory <= 850) {
 			QualitySettings.masterTextureLimit = 2;}
 	}
 

@@ -70,7 +70,9 @@ public class InventoryStateUtil
 				foreach (var itemInfo in state.InventoryItems) {
 						int addedAmount;
 						ItemData id;
-						controller.FindItem (itemInfo.Name, out id);
+						if (!controller.FindItem (itemInfo.Name, out id)) {
+								continue;
+						}
 						controller.m_InventoryCollection [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_InventoryCollection [itemInfo.Idx].CurrentItem, itemInfo);
 				}
@@ -78,14 +80,18 @@ public class InventoryStateUtil
 				foreach (var itemInfo in state.HotbarItems) {
 						int addedAmount;
 						ItemData id;
-						controller.FindItem (itemInfo.Name, out id);
+						if (!controller.FindItem (itemInfo.Name, out id)) {
+								continue;
+						}
 						controller.m_HotbarCollection [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_HotbarCollection [itemInfo.Idx].CurrentItem, itemInfo);
 				}
 
 				foreach (var itemInfo in state.EquipmentItems) {
 						ItemData id;
-						controller.FindItem (itemInfo.Name, out id);
+						if (!controller.FindItem (itemInfo.Name, out id)) {
+								continue;
+						}
 						int addedAmount;
 						controller.m_EquipmentHolders [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_EquipmentHolders [itemInfo.Idx].CurrentItem, itemInfo);

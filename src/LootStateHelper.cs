@@ -99,7 +99,10 @@ public class LootStateHelper
 								}
 								var item = loot.Items [idx];
 								ItemData id;
-								InventoryController.Instance.FindItem (item.Name, out id);
+								if (!InventoryController.Instance.FindItem (item.Name, out id)) {
+										idx++;
+										continue;
+								}
 								var sItem = new SavableItem (id, item.Amount);
 								holder.SetItem (sItem);
 								idx++;

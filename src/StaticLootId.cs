@@ -27,8 +27,8 @@ public class StaticLootId : MonoBehaviour
 		private static int SerializationIdFromPosition(Vector3 position)
 		{
 				var level1Point = new Vector3 (-978f, 187f, 325f);
-				var distance = Vector3.Distance (position, level1Point);
-				int result = Mathf.RoundToInt (distance * 100f);
+				var offset = (position - level1Point) * 100f;
+				int result = Mathf.RoundToInt (offset.x) * 73856093 ^ Mathf.RoundToInt (offset.y) * 19349663 ^ Mathf.RoundToInt (offset.z) * 83492791;
 				return result;
 		}
 }

@@ -78,10 +78,10 @@ public class AITests : SceneTest
 	}
 
 	[Fact]
-	public void ADinoChasesAPlayerThatItSeesAsTheCheckIsWritten ()
+	public void ADinoChasesAPlayerInFrontOfIt ()
 	{
 		var dino = OneDino (6f, false);
-		dino.transform.rotation = Quaternion.identity;
+		dino.transform.rotation = Quaternion.Euler (0f, 180f, 0f);
 		EngineLoop.Run (0.2f);
 		Assert.True (Chasing (dino));
 	}

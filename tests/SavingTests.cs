@@ -59,6 +59,7 @@ public class SavingTests : SceneTest
 		victim.TakeDamage (-100f);
 		EngineLoop.Run (0.2f);
 		victim.GetComponentInChildren<LootObject> ().ItemHolders [0].SetItem (new SavableItem (scene.Item ("Wood"), 7));
+		scene.Put (scene.Crate.ItemHolders [1], "Raw Meat", 1);
 		var saved = scene.Dinos.GetComponentsInChildren<DinoController> ().Select (d => d.SerializationId).ToArray ();
 		var dead = (victim.SerializationId, victim.transform.position);
 		var zombieIds = scene.Zombies.GetComponentsInChildren<AIBrain> ().Select (z => z.SerializationId).ToArray ();
@@ -67,6 +68,7 @@ public class SavingTests : SceneTest
 		EngineLoop.Clear ();
 		AutoSaving.ShouldLoadGameProgressOnStart = true;
 		scene = GameScene.Load ();
+		scene.Inventory.Items.RemoveAll (i => i.Name == "Raw Meat");
 		EngineLoop.Run (0.2f);
 
 		Assert.Equal (55f, scene.Player.Health.Get ());
@@ -79,6 +81,8 @@ public class SavingTests : SceneTest
 		Assert.Equal (("Stone Axe", 12f), (axe.Name, axe.GetPropertyValue ("Durability").Float.Current));
 		Assert.Equal (20, scene.Inventory.m_InventoryCollection [1].CurrentItem.CurrentInStack);
 		Assert.Equal ("Rifle", scene.Inventory.m_EquipmentHolders [1].CurrentItem.Name);
+		Assert.False (scene.Inventory.m_InventoryCollection [4].HasItem || scene.Crate.ItemHolders [1].HasItem);
+		Assert.Equal ("Bow", scene.Crate.ItemHolders [0].CurrentItem.Name);
 		Assert.Equal (new [] { 100f, 40f, 100f }, scene.Rocks.GetAll ().Select (r => r.Health));
 		Assert.Equal (new [] { 1 }, scene.Statics.GetDestroyedIdxs ());
 		Assert.Equal (new [] { "Rifle", "Wood", "Wood" }, Object.FindObjectsOfType<ItemPickup> ().Select (p => p.ItemToAdd.Name).OrderBy (n => n));
@@ -141,20 +145,25 @@ public class SavingTests : SceneTest
 		var orphan = GameScene.Add<LootObject> (null, "Orphan Loot");
 		orphan.ItemHolders.Add (new ItemHolder ());
 		scene.Put (orphan.ItemHolders [0], "Rifle", 1);
+		var crate = GameScene.Add<LootObject> (null, "Far Crate", new Vector3 (-1961f, 0f, -5f));
+		crate.gameObject.AddComponent<StaticLootId> ();
+		crate.ItemHolders.Add (new ItemHolder ());
+		scene.Put (crate.ItemHolders [0], "Wood", 4);
 		EngineLoop.Step (0.1f);
 
 		var state = LootStateHelper.GetSerializableState ();
 
 		var crateId = scene.Crate.GetComponent<StaticLootId> ().SerializationId;
 		var zombieIds = scene.Zombies.GetComponentsInChildren<AIBrain> ().Select (z => z.SerializationId);
-		Assert.Equal (zombieIds.Concat (new [] { crateId, dino.SerializationId }).OrderBy (i => i), state.Loots.Select (l => l.ParentId).OrderBy (i => i));
+		Assert.Equal (zombieIds.Concat (new [] { crateId, crate.GetComponent<StaticLootId> ().SerializationId, dino.SerializationId }).OrderBy (i => i), state.Loots.Select (l => l.ParentId).OrderBy (i => i));
 		Assert.Equal ("Bow", state.Loots.Single (l => l.ParentId == crateId).Items.Single ().Name);
 		Assert.Equal (("Raw Meat", 3), state.Loots.Single (l => l.ParentId == dino.SerializationId).Items.Select (i => (i.Name, i.Amount)).Single ());
 
 		scene.Crate.ItemHolders [0].SetItem (null);
+		crate.ItemHolders [0].SetItem (null);
 		dino.GetComponentInChildren<LootObject> ().ItemHolders [0].SetItem (null);
 		LootStateHelper.ApplyState (state);
-		Assert.Equal ("Bow", scene.Crate.ItemHolders [0].CurrentItem.Name);
+		Assert.Equal (("Bow", "Wood"), (scene.Crate.ItemHolders [0].CurrentItem.Name, crate.ItemHolders [0].CurrentItem.Name));
 		Assert.Equal ("Raw Meat", dino.GetComponentInChildren<LootObject> ().ItemHolders [0].CurrentItem.Name);
 	}
 

@@ -62,6 +62,7 @@ public class ToolTests : SceneTest
 		ContextMenu (setup, "Add Loot");
 		Assert.False (spineCollider.GetComponent<LootObject> ().enabled);
 
+		Bone (hip, "Socket");
 		ContextMenu (setup, "Remove Unused Colliders");
 		Assert.Equal (new [] { spineCollider }, setup.GetComponentsInChildren<CapsuleCollider> ());
 	}
@@ -119,7 +120,7 @@ public class ToolTests : SceneTest
 	[Theory]
 	[InlineData (1000, 1)]
 	[InlineData (700, 2)]
-	[InlineData (800, 0)]
+	[InlineData (800, 2)]
 	public void TheTextureLimitFollowsTheMemorySize (int memory, int limit)
 	{
 		SystemInfo.systemMemorySize = memory;
