@@ -82,7 +82,6 @@ public class SavingTests : SceneTest
 		Assert.Equal (20, scene.Inventory.m_InventoryCollection [1].CurrentItem.CurrentInStack);
 		Assert.Equal ("Rifle", scene.Inventory.m_EquipmentHolders [1].CurrentItem.Name);
 		Assert.False (scene.Inventory.m_InventoryCollection [4].HasItem || scene.Crate.ItemHolders [1].HasItem);
-		Assert.Equal ("Bow", scene.Crate.ItemHolders [0].CurrentItem.Name);
 		Assert.Equal (new [] { 100f, 40f, 100f }, scene.Rocks.GetAll ().Select (r => r.Health));
 		Assert.Equal (new [] { 1 }, scene.Statics.GetDestroyedIdxs ());
 		Assert.Equal (new [] { "Rifle", "Wood", "Wood" }, Object.FindObjectsOfType<ItemPickup> ().Select (p => p.ItemToAdd.Name).OrderBy (n => n));

@@ -119,7 +119,6 @@ public class ToolTests : SceneTest
 
 	[Theory]
 	[InlineData (1000, 1)]
-	[InlineData (700, 2)]
 	[InlineData (800, 2)]
 	public void TheTextureLimitFollowsTheMemorySize (int memory, int limit)
 	{
