@@ -69,31 +69,31 @@ public class InventoryStateUtil
 
 				foreach (var itemInfo in state.InventoryItems) {
 						int addedAmount;
-						ItemData id;
-						if (!controller.FindItem (itemInfo.Name, out id)) {
+						ItemData itemData;
+						if (!controller.FindItem (itemInfo.Name, out itemData)) {
 								continue;
 						}
-						controller.m_InventoryCollection [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
+						controller.m_InventoryCollection [itemInfo.Idx].TryAddItem (itemData, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_InventoryCollection [itemInfo.Idx].CurrentItem, itemInfo);
 				}
 
 				foreach (var itemInfo in state.HotbarItems) {
 						int addedAmount;
-						ItemData id;
-						if (!controller.FindItem (itemInfo.Name, out id)) {
+						ItemData itemData;
+						if (!controller.FindItem (itemInfo.Name, out itemData)) {
 								continue;
 						}
-						controller.m_HotbarCollection [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
+						controller.m_HotbarCollection [itemInfo.Idx].TryAddItem (itemData, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_HotbarCollection [itemInfo.Idx].CurrentItem, itemInfo);
 				}
 
 				foreach (var itemInfo in state.EquipmentItems) {
-						ItemData id;
-						if (!controller.FindItem (itemInfo.Name, out id)) {
+						ItemData itemData;
+						if (!controller.FindItem (itemInfo.Name, out itemData)) {
 								continue;
 						}
 						int addedAmount;
-						controller.m_EquipmentHolders [itemInfo.Idx].TryAddItem (id, itemInfo.Amount, out addedAmount);
+						controller.m_EquipmentHolders [itemInfo.Idx].TryAddItem (itemData, itemInfo.Amount, out addedAmount);
 						SetDurability (controller.m_EquipmentHolders [itemInfo.Idx].CurrentItem, itemInfo);
 				}
 		}
@@ -103,9 +103,9 @@ public class InventoryStateUtil
 				if (!savableItem.HasProperty ("Durability")) {
 						return;
 				}
-				var residentialDurability = savableItem.GetPropertyValue ("Durability").Float;
-				residentialDurability.Current = itemInfo.Durability;
-				savableItem.GetPropertyValue ("Durability").SetValue (ItemProperty.Type.Float, residentialDurability);
+				var durability = savableItem.GetPropertyValue ("Durability").Float;
+				durability.Current = itemInfo.Durability;
+				savableItem.GetPropertyValue ("Durability").SetValue (ItemProperty.Type.Float, durability);
 		}
 
 }

@@ -98,12 +98,12 @@ public class LootStateHelper
 										break;
 								}
 								var item = loot.Items [idx];
-								ItemData id;
-								if (!InventoryController.Instance.FindItem (item.Name, out id)) {
+								ItemData itemData;
+								if (!InventoryController.Instance.FindItem (item.Name, out itemData)) {
 										idx++;
 										continue;
 								}
-								var sItem = new SavableItem (id, item.Amount);
+								var sItem = new SavableItem (itemData, item.Amount);
 								holder.SetItem (sItem);
 								idx++;
 						}

@@ -47,9 +47,9 @@ public class PickupStateHelper : MonoBehaviour
 						var prefabId = dpickup.PrefabId;
 						GameObject prefab = m_PrefabsByType [prefabId];
 						var obj = Instantiate(prefab);
-						ItemData id;
-						var res = InventoryController.Instance.FindItem (dpickup.ItemName,out id);
-						SavableItem sItem = new SavableItem (id, dpickup.Amount);
+						ItemData itemData;
+						var res = InventoryController.Instance.FindItem (dpickup.ItemName,out itemData);
+						SavableItem sItem = new SavableItem (itemData, dpickup.Amount);
 						obj.GetComponent<ItemPickup>().ItemToAdd = sItem;
 						obj.transform.position = dpickup.Position;
 						obj.transform.rotation = dpickup.Rotation;
