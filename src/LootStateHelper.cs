@@ -11,8 +11,7 @@ public class LootStateHelper
 		public static LootsState GetSerializableState ()
 		{
 
-				LootsState state;
-				state = new LootsState ();
+				LootsState state = new LootsState ();
 				state.Loots = new List<LootState> ();
 				LootObject[] loots = Object.FindObjectsOfType<LootObject> ();
 		
@@ -21,24 +20,22 @@ public class LootStateHelper
 								continue;
 						}
 						int parentId = 0;
-						AIBrain parentZ = null;
-						DinoController parentD = null;
-				
-						parentZ = lootObj.GetComponentInParent<AIBrain> ();
-						if (!parentZ) {
-								parentD = lootObj.GetComponentInParent<DinoController> ();
+						AIBrain parentZombie = lootObj.GetComponentInParent<AIBrain> ();
+						DinoController parentDino = null;
+						if (!parentZombie) {
+								parentDino = lootObj.GetComponentInParent<DinoController> ();
 						}
 				
-						if (parentZ) {
-								parentId = parentZ.SerializationId;			
-						} else if (parentD) {
-								parentId = parentD.SerializationId;
+						if (parentZombie) {
+								parentId = parentZombie.SerializationId;			
+						} else if (parentDino) {
+								parentId = parentDino.SerializationId;
 						} else {
-								StaticLootId parentS = lootObj.GetComponent<StaticLootId> ();
-								if (parentS == null) {
+								StaticLootId parentStatic = lootObj.GetComponent<StaticLootId> ();
+								if (parentStatic == null) {
 										continue;
 								}
-								parentId = parentS.SerializationId;
+								parentId = parentStatic.SerializationId;
 						}
 						var lootState = new LootState ();
 						lootState.ParentId = parentId;
@@ -65,23 +62,17 @@ public class LootStateHelper
 		public static void ApplyState (LootsState state)
 		{
 		
-				AIBrain[] zombies = null;
-				DinoController[] dinos = null;
-				zombies = Object.FindObjectsOfType<AIBrain> ();
-				dinos = Object.FindObjectsOfType<DinoController> ();
+				AIBrain[] zombies = Object.FindObjectsOfType<AIBrain> ();
+				DinoController[] dinos = Object.FindObjectsOfType<DinoController> ();
 				StaticLootId[] staticLoots = Object.FindObjectsOfType<StaticLootId> ();
 
 				foreach (var loot in state.Loots) {
-						Component lootParent = null;
-						Component lootParentNoType = null;
-						lootParentNoType = zombies.FirstOrDefault (i => i.SerializationId == loot.ParentId);
-						if (!lootParentNoType) {
-								lootParentNoType = dinos.FirstOrDefault (i => i.SerializationId == loot.ParentId);
-						}
-						lootParent = lootParentNoType;
+						Component lootParent = zombies.FirstOrDefault (i => i.SerializationId == loot.ParentId);
 						if (!lootParent) {
-								var lootStatic = staticLoots.FirstOrDefault (i => i.SerializationId == loot.ParentId);
-								lootParent = lootStatic;
+								lootParent = dinos.FirstOrDefault (i => i.SerializationId == loot.ParentId);
+						}
+						if (!lootParent) {
+								lootParent = staticLoots.FirstOrDefault (i => i.SerializationId == loot.ParentId);
 						}
 				
 						if (lootParent == null) {			
