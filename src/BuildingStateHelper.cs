@@ -22,28 +22,28 @@ public class BuildingStateHelper : MonoBehaviour
 				BuildingsInfo state = new BuildingsInfo ();
 				state.Buildings = new List<BuildingInfo> ();
 				BuildingHolder[] holders = FindObjectsOfType<BuildingHolder> ();
-				foreach (BuildingHolder bigBh in holders) {
+				foreach (BuildingHolder holder in holders) {
 						List<PieceInfo> pieces = new List<PieceInfo> ();
-						foreach (BuildingPiece piece in bigBh.GetComponentsInChildren<BuildingPiece>()) {
-								PieceInfo bigPiece = new PieceInfo ();
-								bigPiece.Id = piece.GetInstanceID ();
-								bigPiece.AttachedOn = SafeID (piece.AttachedOn);
-								bigPiece.Position = piece.transform.position;
-								bigPiece.Rotation = piece.transform.rotation;
-								bigPiece.PieceType = piece.GetComponent<BuildingPieceSerializationHelper> ().PrefabId;
-								bigPiece.Sockets = new List<SocketInfo> ();
+						foreach (BuildingPiece piece in holder.GetComponentsInChildren<BuildingPiece>()) {
+								PieceInfo pieceInfo = new PieceInfo ();
+								pieceInfo.Id = piece.GetInstanceID ();
+								pieceInfo.AttachedOn = SafeID (piece.AttachedOn);
+								pieceInfo.Position = piece.transform.position;
+								pieceInfo.Rotation = piece.transform.rotation;
+								pieceInfo.PieceType = piece.GetComponent<BuildingPieceSerializationHelper> ().PrefabId;
+								pieceInfo.Sockets = new List<SocketInfo> ();
 		
 								foreach (Socket socket in piece.Sockets) {
-										SocketInfo bigSocket = new SocketInfo {
+										SocketInfo socketInfo = new SocketInfo {
 												Occupiers = socket.Occupiers.Select (
 								i => new OccupierInfo {
 							PieceId = SafeID (i.Occupier),
 							Space = i.OccupiedSpace
 						}).ToArray ()
 										};
-										bigPiece.Sockets.Add (bigSocket);
+										pieceInfo.Sockets.Add (socketInfo);
 								}
-								pieces.Add (bigPiece);
+								pieces.Add (pieceInfo);
 						}
 						state.Buildings.Add (new BuildingInfo {
 								Pieces = pieces.ToArray ()
@@ -70,25 +70,21 @@ public class BuildingStateHelper : MonoBehaviour
 
 				var pieceById = new Dictionary<int, BuildingPiece> ();
 				// Spawn new
-				foreach (var bg in buildings.Buildings) {
+				foreach (var buildingInfo in buildings.Buildings) {
 						GameObject g = new GameObject ();
 						g.name = "Deserialized Building";
 						BuildingHolder deBuildingHolder = g.AddComponent<BuildingHolder> ();
-						foreach (var pieceInfo in bg.Pieces) {
-								var pieceType = pieceInfo.PieceType;
+						foreach (var pieceInfo in buildingInfo.Pieces) {
+								var pieceObject = Instantiate<GameObject> (m_PrefabsByType [pieceInfo.PieceType]);
+								pieceObject.transform.position = pieceInfo.Position;
+								pieceObject.transform.rotation = pieceInfo.Rotation;
+								pieceObject.transform.SetParent (deBuildingHolder.transform);
 
-
-								var pieceGo = m_PrefabsByType [pieceType];
-								var spawnPoint = Instantiate<GameObject> (pieceGo);
-								spawnPoint.transform.position = pieceInfo.Position;
-								spawnPoint.transform.rotation = pieceInfo.Rotation;
-								spawnPoint.transform.SetParent (deBuildingHolder.transform);
-
-								BuildingPiece piece = spawnPoint.GetComponent<BuildingPiece> ();
+								BuildingPiece piece = pieceObject.GetComponent<BuildingPiece> ();
 								pieceById [pieceInfo.Id] = piece;
 								piece.Building = deBuildingHolder;
 						}
-						foreach (var pieceInfo in bg.Pieces) {
+						foreach (var pieceInfo in buildingInfo.Pieces) {
 								BuildingPiece piece = pieceById [pieceInfo.Id];
 								for (int socketIdx = 0; socketIdx < pieceInfo.Sockets.Count; socketIdx++) {
 										SocketInfo socketInfo = pieceInfo.Sockets [socketIdx];
