@@ -9,12 +9,12 @@ public class PickupStateHelper : MonoBehaviour
 
 		void Awake ()
 		{
-				foreach (var piece in PickupPrefabs) {
-						var prefabId = piece.GetComponent<PickupSerializationHelper> ().PrefabId;
+				foreach (var pickup in PickupPrefabs) {
+						var prefabId = pickup.GetComponent<PickupSerializationHelper> ().PrefabId;
 						if (m_PrefabsByType.ContainsKey (prefabId)) {
 								Debug.LogError(prefabId);
 						}
-						m_PrefabsByType [prefabId] = piece.gameObject;
+						m_PrefabsByType [prefabId] = pickup.gameObject;
 				}
 		}
 
@@ -43,16 +43,15 @@ public class PickupStateHelper : MonoBehaviour
 				foreach (var itemPickup in existingPickups) {
 						Destroy (itemPickup.gameObject);
 				}
-				foreach (var dpickup in pickups.Pickups) {
-						var prefabId = dpickup.PrefabId;
-						GameObject prefab = m_PrefabsByType [prefabId];
+				foreach (var pickupInfo in pickups.Pickups) {
+						GameObject prefab = m_PrefabsByType [pickupInfo.PrefabId];
 						var obj = Instantiate(prefab);
 						ItemData itemData;
-						var res = InventoryController.Instance.FindItem (dpickup.ItemName,out itemData);
-						SavableItem sItem = new SavableItem (itemData, dpickup.Amount);
+						InventoryController.Instance.FindItem (pickupInfo.ItemName,out itemData);
+						SavableItem sItem = new SavableItem (itemData, pickupInfo.Amount);
 						obj.GetComponent<ItemPickup>().ItemToAdd = sItem;
-						obj.transform.position = dpickup.Position;
-						obj.transform.rotation = dpickup.Rotation;
+						obj.transform.position = pickupInfo.Position;
+						obj.transform.rotation = pickupInfo.Rotation;
 				}
 		}
 }
