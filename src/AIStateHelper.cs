@@ -14,9 +14,8 @@ public class AIStateHelper
 				};
 				AIGroup[] groups = Object.FindObjectsOfType<AIGroup> ();
 				foreach (AIGroup group in groups) {
-						int serializationId = group.SerializationId;
-						AddZombies (group.GetComponentsInChildren<AIBrain> (true), result, serializationId);
-						AddDinos (group.GetComponentsInChildren<DinoController> (true), result, serializationId);
+						AddZombies (group.GetComponentsInChildren<AIBrain> (true), result, group.SerializationId);
+						AddDinos (group.GetComponentsInChildren<DinoController> (true), result, group.SerializationId);
 				}
 				return result;
 		}
@@ -24,15 +23,15 @@ public class AIStateHelper
 		private static void AddZombies (AIBrain[] zombies, AIsInfo result, int groupId)
 		{
 				foreach (var zombie in zombies) {
-						EntityEventHandler eeh = zombie.GetComponent<EntityEventHandler> ();
-						if (eeh != null) {
+						EntityEventHandler entity = zombie.GetComponent<EntityEventHandler> ();
+						if (entity != null) {
 								result.AIs.Add (new AIInfo {
 										Type = 0,
-										Id = zombie.GetComponent<AIBrain> ().SerializationId,
+										Id = zombie.SerializationId,
 										GroupId = groupId,
-										Health = eeh.Health.Get (),
-										Position = eeh.transform.position,
-										Rotation = eeh.transform.rotation
+										Health = entity.Health.Get (),
+										Position = entity.transform.position,
+										Rotation = entity.transform.rotation
 								});
 						}
 				}
@@ -63,11 +62,10 @@ public class AIStateHelper
 						GameObject ai = group.TrySpawn (true);
 						AIBrain aiBrain = ai.GetComponent<AIBrain> ();
 						if (aiBrain) {
-								ai.GetComponent<AIBrain> ().SerializationId = savedState.Id;
+								aiBrain.SerializationId = savedState.Id;
 								ai.transform.position = savedState.Position;
 								ai.transform.rotation = savedState.Rotation;
-								float health = savedState.Health;
-								ai.GetComponent<EntityEventHandler> ().Health.Set (health);
+								ai.GetComponent<EntityEventHandler> ().Health.Set (savedState.Health);
 						} else {
 								DinoController dino = ai.GetComponent<DinoController> ();
 								dino.SerializationId = savedState.Id;
