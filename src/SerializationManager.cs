@@ -52,20 +52,20 @@ public class SerializationManager : MonoBehaviour
 		{
 				var invState = InventoryStateUtil.GetSerializableState (InventoryController.Instance);
 				var playerState = PlayerStateUtil.GetSerializableState (GameController.LocalPlayer);
-				BuildingsInfo buildingsinfo = BuildingStateHelper.GetSerializableState ();
-				PickupsInfo pickupsInfos = PickupStateHelper.GetSerializableState ();
+				BuildingsInfo buildingsInfo = BuildingStateHelper.GetSerializableState ();
+				PickupsInfo pickupsInfo = PickupStateHelper.GetSerializableState ();
 				AIsInfo aiState = AIStateHelper.GetSerializableState ();
 				LootsState lootState = LootStateHelper.GetSerializableState ();
-				MineablesState mineTreeState = MineableObjectStateUtil.GetSerializableState (RockManager, TreeManager);
+				MineablesState mineablesState = MineableObjectStateUtil.GetSerializableState (RockManager, TreeManager);
 				GameState state = new GameState () {
 						Version = Version,
-						Buildings = buildingsinfo,
+						Buildings = buildingsInfo,
 						PlayerState = playerState,
 						Inventory = invState,
-						Pickups = pickupsInfos,
+						Pickups = pickupsInfo,
 						AIs = aiState,
 						Loots = lootState,
-						Mineables = mineTreeState,
+						Mineables = mineablesState,
 						DestroyedStaticIdxs = StaticObjectManager.GetDestroyedIdxs (),
 						TimeOfDay = TimeOfDay.Instance.NormalizedTime,
 				};
