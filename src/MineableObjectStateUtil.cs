@@ -18,12 +18,11 @@ public class MineableObjectStateUtil
             MineableObject rock = rocks[i];
             if (rock.Health < 100f)
             {
-                MineableState rState = new MineableState
+                state.Rocks.Add(new MineableState
                 {
                     Idx = i,
                     Health = rock.Health
-                };
-                state.Rocks.Add(rState);
+                });
             }
         }
 
@@ -33,12 +32,11 @@ public class MineableObjectStateUtil
             MineableObject tree = trees[i];
             if (tree.Health < 100f)
             {
-                MineableState tState = new MineableState
+                state.Trees.Add(new MineableState
                 {
                     Idx = i,
                     Health = tree.Health
-                };
-                state.Trees.Add(tState);
+                });
             }
         }
 
