@@ -15,8 +15,8 @@ public class PingPong : MonoBehaviour
 		void Update ()
 		{
 				m_Offset = Mathf.PingPong (Time.time / (Duration / MaxOffset), MaxOffset);
-				Vector3 temp = transform.position;
-				temp.x = m_InitialX + m_Offset;
-				transform.position = temp;
+				Vector3 position = transform.position;
+				position.x = m_InitialX + m_Offset;
+				transform.position = position;
 		}
 }
