@@ -22,7 +22,7 @@ public class BuildableControlsController : MonoBehaviour {
 		GameController.LocalPlayer.SelectBuildable.AddStopListener (OnStopSelectBuildable);
 	}
 
-	private void OnEquippedItemChanged (SavableItem item, bool a)
+	private void OnEquippedItemChanged (SavableItem item, bool ignoreAnim)
 	{
 		if (item == null) {
 			RotateJoystick.SetActive(false);
