@@ -10,9 +10,9 @@ public class PickupGenerator : MonoBehaviour {
 	public void GeneratePickups ()
 	{
 		int id = StartId;
-		foreach (var wp in WeaponPrefabs) {
+		foreach (var weaponPrefab in WeaponPrefabs) {
 			var pickupObject = Instantiate (PickupPrefab);
-			var weaponObject = Instantiate (wp);
+			var weaponObject = Instantiate (weaponPrefab);
 
 			pickupObject.name = weaponObject.name.Replace ("(Clone)", string.Empty) + "_Pickup";
 
