@@ -28,7 +28,6 @@ public class StaticLootId : MonoBehaviour
 		{
 				var level1Point = new Vector3 (-978f, 187f, 325f);
 				var offset = (position - level1Point) * 100f;
-				int result = Mathf.RoundToInt (offset.x) * 73856093 ^ Mathf.RoundToInt (offset.y) * 19349663 ^ Mathf.RoundToInt (offset.z) * 83492791;
-				return result;
+				return Mathf.RoundToInt (offset.x) * 73856093 ^ Mathf.RoundToInt (offset.y) * 19349663 ^ Mathf.RoundToInt (offset.z) * 83492791;
 		}
 }
