@@ -75,10 +75,7 @@ public class SerializationManager : MonoBehaviour
 
 		public static void DeleteSave ()
 		{
-				try {
-						File.Delete (SavedGamePath);
-				} finally {
-				}
+				File.Delete (SavedGamePath);
 		}
 
 		public static bool SavedGameExists {
